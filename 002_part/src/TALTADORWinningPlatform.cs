@@ -1,0 +1,223 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using UnityEngine;
+
+/// <summary>
+/// End-of-level sequence. On the trigger the player is frozen and music and fireworks start. After
+/// 2 s the player is run onto the platform, then the score counts up one per tick, gems pop at
+/// thresholds and the result is saved.
+/// </summary>
+public class TALTADORWinningPlatform : MonoBehaviour
+{
+    private void Start()
+    {
+        // Without the animation, the Appear trigger is never fired, so the background has to be
+        // shown fully opaque here.
+        if (this.NoBackgroundAnimation)
+        {
+            this.BackgroundLayer.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
+            foreach (object obj in this.BackgroundLayer.transform)
+            {
+                Transform transform = (Transform)obj;
+                transform.gameObject.SetActive(true);
+                if (transform.renderer != null)
+                {
+                    transform.renderer.enabled = true;
+                }
+            }
+        }
+    }
+
+    private IEnumerator extraCheck()
+    {
+        // Fallback for when the player never lands on the platform collider. Counting still begins
+        // 5 s after the trigger, which is 3 s after delayStart finishes.
+        yield return new WaitForSeconds(5f);
+        if (!this.allowStart)
+        {
+            this.allowStart = true;
+        }
+        yield break;
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.tag == "Player")
+        {
+            if (this.IsBossLevel)
+            {
+                // Boss levels always award the full 100, so all three gems light.
+                ENKGUIScores.Score = 100;
+            }
+            this.totalCount = ENKGUIScores.Score;
+            this.playerObject = other.gameObject;
+            this.playerObject.GetComponent<TALTADORCharacterController>().WinningFreeze = true;
+            if (this.JoystickObject != null)
+            {
+                this.JoystickObject.SetActive(false);
+            }
+            base.StartCoroutine("delayStart");
+            TALTADORDontDestroy endsc = UnityEngine.Object.FindObjectOfType<TALTADORDontDestroy>();
+            if (endsc != null)
+            {
+                endsc.audio.Stop();
+            }
+            TALTADORLoadScreen.IsWinningScreen = true;
+            this.WinningMusic.Play();
+            this.FireworkSFX.Play();
+            base.StartCoroutine("extraCheck");
+            foreach (GameObject gameObject in this.DisableList)
+            {
+                gameObject.SetActive(false);
+            }
+            foreach (GameObject gameObject2 in this.FireWorks)
+            {
+                gameObject2.SetActive(true);
+            }
+            if (this.UI != null)
+            {
+                this.UI.SetActive(false);
+            }
+        }
+    }
+
+    private void OnCollisionEnter(Collision other)
+    {
+        if (other.gameObject.tag == "Player")
+        {
+            this.allowStart = true;
+        }
+    }
+
+    private IEnumerator delayStart()
+    {
+        yield return new WaitForSeconds(2f);
+        this.start = true;
+        this.timer.Start();
+        yield break;
+    }
+
+    private void FixedUpdate()
+    {
+        if (this.start)
+        {
+            if (!this.allowStart)
+            {
+                // Until allowStart is set, keep the player running forward onto the platform.
+                this.playerObject.GetComponent<TALTADORCharacterController>().forceRun(1f);
+                this.playerObject.GetComponent<TALTADORCharacterController>().AlwaysRunHack = true;
+                return;
+            }
+            this.playerObject.GetComponent<TALTADORCharacterController>().AlwaysRunHack = false;
+            this.playerObject.GetComponent<TALTADORCharacterController>().AlwaysStandHack = true;
+            // One count per fillTime (50 ms), checked only in FixedUpdate. A score of 100 takes
+            // 101 counts, a little over 5 s.
+            if (this.timer.ElapsedMilliseconds > this.fillTime)
+            {
+                // Counts from 0 through totalCount inclusive. The left gem lights at 1, the right
+                // gem fires on every count from 50 to 99, and the top gem from 100. A score of 0
+                // lights no gem and leaves GemsCollected at 0.
+                if (this.cnt <= this.totalCount)
+                {
+                    this.TextObject.text = this.cnt.ToString();
+                    this.DiamondSoundFX.Play();
+                    if (this.cnt == 1)
+                    {
+                        this.GemsCollected = 1;
+                        this.LeftGem.GetComponent<Animator>().SetTrigger("Collect");
+                    }
+                    else if (this.cnt >= 50 && this.cnt < 100)
+                    {
+                        this.GemsCollected = 2;
+                        this.RightGem.GetComponent<Animator>().SetTrigger("Collect");
+                    }
+                    else if (this.cnt >= 100)
+                    {
+                        this.TopGem.GetComponent<Animator>().SetTrigger("Collect");
+                        this.GemsCollected = 3;
+                    }
+                }
+                else
+                {
+                    this.timer.Stop();
+                    if (!this.NoBackgroundAnimation)
+                    {
+                        this.BackgroundLayer.GetComponent<Animator>().SetTrigger("Appear");
+                    }
+                    foreach (GameObject gameObject in this.HideList)
+                    {
+                        Renderer[] componentsInChildren = gameObject.GetComponentsInChildren<Renderer>();
+                        foreach (Renderer renderer in componentsInChildren)
+                        {
+                            renderer.enabled = false;
+                        }
+                        if (gameObject.renderer != null)
+                        {
+                            gameObject.renderer.enabled = false;
+                        }
+                    }
+                    this.WinningUI.SetActive(true);
+                    int num = ENKGUIScores.Score;
+                    if (!TALTADORDontDestroy.IsInTrialMode)
+                    {
+                        // Keyed by level name. Trial runs never write.
+                        PlayerPrefs.SetInt(TALTADORLoadScreen.LevelName, Mathf.Max(this.totalCount, num));
+                        PlayerPrefs.Save();
+                    }
+                }
+                this.timer.Reset();
+                this.timer.Start();
+                this.cnt++;
+            }
+        }
+    }
+
+    private Stopwatch timer = new Stopwatch();
+
+    private long fillTime = 50L;
+
+    public GameObject TopGem;
+
+    public GameObject LeftGem;
+
+    public GameObject RightGem;
+
+    public AudioSource DiamondSoundFX;
+
+    public TextMesh TextObject;
+
+    public GameObject JoystickObject;
+
+    public GameObject UI;
+
+    public GameObject[] FireWorks;
+
+    public GameObject WinningUI;
+
+    public AudioSource FireworkSFX;
+
+    public AudioSource WinningMusic;
+
+    public GameObject[] HideList;
+
+    public GameObject[] DisableList;
+
+    public bool IsBossLevel;
+
+    public int GemsCollected;
+
+    public GameObject BackgroundLayer;
+
+    public bool NoBackgroundAnimation;
+
+    private GameObject playerObject;
+
+    private bool allowStart;
+
+    private bool start;
+
+    private int totalCount;
+
+    private int cnt;
+}
