@@ -405,7 +405,7 @@ public class TALTADORCharacterController : MonoBehaviour
 		TALTADORCommand Command_4 = new TALTADORCommand(Jump);
 		TALTADORCommand Command_5 = new TALTADORCommand(almostFalling);
 		TALTADORCommand Command_6 = new TALTADORCommand(wallJump);
-		TALTADORCommand Command_7 = new TALTADORCommand(Attack1);
+		TALTADORCommand Command_7 = new TALTADORCommand(this.Attack1);
 		
 		
 		

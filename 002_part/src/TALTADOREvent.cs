@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// A state machine event: a readable name and the code the transitions are matched by.
+/// </summary>
+public class TALTADOREvent
+{
+	private string name;
+	private string code;
+	
+	public TALTADOREvent(string name, string code)
+	{
+		this.name = name;
+		this.code = code;
+	}
+	
+	public string Name
+	{
+		get
+		{
+			return name;
+		}
+	}
+	
+	public string getCode()
+	{
+		return code;
+	}
+}

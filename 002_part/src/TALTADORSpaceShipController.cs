@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TALTADORSpaceShipController : MonoBehaviour
+{
+	public GameObject CameraPivot;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TALTADORSpaceship : MonoBehaviour
+{
+	public GameObject PlayerObject;
+}
