@@ -76,6 +76,17 @@ public class TALTADORAtlasToTexture : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+		if (!readingDone)
+		{
+			forceInfoUpdate ();
+			readAtlasFile ();
+			tempIndex = -1;
+		}
+		if (readingDone && tempIndex != CurrentIndex)
+		{
+			tempIndex = CurrentIndex;
+			updateCurrentAsset ();
+		}
 	}
 
 	/// <summary>
@@ -112,6 +123,10 @@ public class TALTADORAtlasToTexture : MonoBehaviour
 	private float matRatio = 1;
 	public void updateCurrentAsset()
 	{
+		TALTADORFramesAnimation.RectangleF rect = assets.unityAssets[CurrentIndex].UVRect;
+		// A flipped axis starts at the frame's far edge and runs back across it.
+		Material.mainTextureOffset = new Vector2 (FlipX ? rect.X + rect.Width : rect.X, FlipY ? rect.Y + rect.Height : rect.Y);
+		Material.mainTextureScale = new Vector2 (FlipX ? -rect.Width : rect.Width, FlipY ? -rect.Height : rect.Height);
 	}
 
 }
