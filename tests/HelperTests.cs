@@ -75,7 +75,7 @@ public class HelperTests : EngineTest
 		gen.Nth = 2;
 		gen.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up, Vector3.right, Vector3.down, Vector3.left } };
 		gen.GetComponent<Ferr2D_Path>().pathVerts = new[] { new Vector2(0f, 5f), new Vector2(1f, 5f) }.ToList();
-		gen.UpdateItems();
+		EngineHost.Step();
 		Assert.Equal(new[] { 10f, 11f, 9f }, gen.transform.Cast<Transform>().Select(t => t.position.x));
 		gen.UsePath = true;
 		gen.UpdateItems();

@@ -15,6 +15,12 @@ public class TALTADORItemsGenerator : MonoBehaviour
 	// Use this for initialization
 	void Start()
     {
+        // The items are placed once when the generator first starts.
+        if (firstInit)
+        {
+            firstInit = false;
+            UpdateItems();
+        }
 	}
     
     void TALTADORItemsGenerator_OnPathUpdatedEvent()
