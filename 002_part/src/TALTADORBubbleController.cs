@@ -198,6 +198,8 @@ public class TALTADORBubbleController : TALTADORCharacterController {
     public void ReleaseFromShip(Vector3 releasePosition)
     {
         InsideBubble = false;
+        // Air counts down only aboard; boarding restarts the stopwatch.
+        timer.Stop();
         this.transform.position = releasePosition;
         this.collider.enabled = true;
         // The rigidbody was destroyed on boarding, so a fresh one is added with these settings.
