@@ -192,6 +192,9 @@ public class TALTADORCartController : MonoBehaviour
 	
 	void FixedUpdate () 
 	{
+		// Read every step, so a landing is seen and clears jumped.
+		bool grounded = isGrounded;
+		
 		if(playerObject != null)
 		{
 			playerObject.GetComponent<TALTADORCharacterController>().TrackKills = trackKills;
@@ -199,7 +202,7 @@ public class TALTADORCartController : MonoBehaviour
 		
 		if(braking)
 		{
-			if(isGrounded)
+			if(grounded)
 			{
 				if(!BrakesEffect.particleSystem.isPlaying)
 				{
