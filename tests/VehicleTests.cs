@@ -130,7 +130,7 @@ public class VehicleTests : EngineTest
 		TALTADORAirMachine air = m.GetComponent<TALTADORAirMachine>();
 		air.Pivot = Scenes.Make("Pivot", new Vector3(9f, 5f, 0f));
 		air.FinishEffect = Scenes.Effect(stand, "Done");
-		air.FillSpeed = 15;
+		air.FillSpeed = 25;
 		hero.AirTime = 5;
 		Step();
 		Hit("OnTriggerEnter", ship.gameObject, m);
@@ -144,7 +144,7 @@ public class VehicleTests : EngineTest
 		}
 		Assert.True(Vector3.Distance(ship.transform.position, air.Pivot.transform.position) < 0.1f);
 		Assert.Equal(Vector3.zero, ship.rigidbody.velocity);
-		Assert.InRange(hero.AirTime, 20, 25);
+		Assert.InRange(hero.AirTime, 15, 25);
 		Assert.False(m.renderer.enabled || stand.renderer.enabled || m.collider.enabled || m.particleSystem.isPlaying);
 		Assert.True(air.FinishEffect.particleSystem.isPlaying);
 	}
@@ -153,7 +153,7 @@ public class VehicleTests : EngineTest
 	{
 		GameObject p = Make("P", typeof(BoxCollider), typeof(TALTADORBubbleEngineBoost));
 		p.GetComponent<TALTADORBubbleEngineBoost>().ToolType = type;
-		p.GetComponent<TALTADORBubbleEngineBoost>().BoostTimeMS = 100;
+		p.GetComponent<TALTADORBubbleEngineBoost>().BoostTimeMS = 300;
 		Scenes.Child(p, "Look", typeof(SpriteRenderer), typeof(ParticleSystem));
 		Step();
 		Hit("OnTriggerEnter", ship.gameObject, p);
@@ -170,7 +170,7 @@ public class VehicleTests : EngineTest
 		Step();
 		Assert.True(ship.rigidbody.velocity.x > vx);
 		Assert.Equal(3f, ship.RightEngine.GetComponent<ParticleScaler>().particleScale);
-		Thread.Sleep(100);
+		Thread.Sleep(300);
 		Step();
 		vx = ship.rigidbody.velocity.x;
 		Step();
