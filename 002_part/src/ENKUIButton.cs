@@ -211,6 +211,8 @@ public class ENKUIButton : MonoBehaviour
                     }
                     else if (this.IsPurchaseButton)
                     {
+                        Store.CurrentApp.RequestAppPurchase();
+                        TALTADORDontDestroy.RefreshAppLicense();
                     }
                     // Set for every button type, but only BringToFront buttons act on it.
                     this.clicked = true;

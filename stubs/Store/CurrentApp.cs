@@ -14,7 +14,11 @@ namespace Store
 		/// <summary>Asks the store for the full game; the stand-in sells nothing, so the licence stays trial.</summary>
 		public static void RequestAppPurchase()
 		{
+			PurchaseRequests++;
 		}
+
+		/// <summary>How many purchase requests the store was asked for; a test reads it.</summary>
+		internal static int PurchaseRequests;
 
 		/// <summary>For a test's own call only.</summary>
 		internal static void SetPaidForTest(bool paid)
