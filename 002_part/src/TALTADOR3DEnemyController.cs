@@ -201,7 +201,6 @@ public class TALTADOR3DEnemyController : TALTADOREnemy
 		  return;
 		
 		float dist = Vector3.Distance(PlayerObject.transform.position,transform.position);
-		float minAtackDistSMall= -3f;
 	    if (PlayerObject.transform.position.x> transform.position.x)
 		{
 			Quaternion yRotation;
@@ -218,9 +217,8 @@ public class TALTADOR3DEnemyController : TALTADOREnemy
 		}
 		
 		
-		// dist is never negative, so with defaults (1, 2) this band covers every distance up to
-		// ChargeDistance.
-		if(dist >= MinAttackDistance+minAtackDistSMall  && dist<=ChargeDistance)
+		// Walks between MinAttackDistance and ChargeDistance; closer, the attack branch below runs.
+		if(dist > MinAttackDistance  && dist<=ChargeDistance)
 		{
 			anim.SetTrigger(WalkTrigger);
 			RunToPlayer();
