@@ -906,8 +906,12 @@ public class TALTADORCharacterController : MonoBehaviour
 	
 	public virtual void Run (float hAxis)
 	{
+		// A frozen hero stops repeating its last run event, so a throw or a ride keeps its motion.
 		if (freezeControl)
+		{
+			CurrentFsmEvent = standEvent;
 			return;
+		}
 		
 		if (!wallHangTimer.IsRunning)
 		{
@@ -1274,8 +1278,10 @@ public class TALTADORCharacterController : MonoBehaviour
 		
 		if (!WinningFreeze)
 			Run(moveAxis);
+		else
+			CurrentFsmEvent = standEvent;
 		
-		// CurrentFsmEvent is never cleared, so the last event is sent again every physics step;
+		// Unless control is frozen, the last event stays and is sent again every physics step;
 		// states whose transition maps to themselves re-run their action, which is what keeps run
 		// physics applied each step.
 		if (CurrentFsmEvent != null)
