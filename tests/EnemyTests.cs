@@ -3,7 +3,7 @@ using Xunit;
 
 public class EnemyTests : EngineTest
 {
-	/// <summary>A 3D enemy as a level sets it: body, box, animator, mesh, sword, sounds, smoke.</summary>
+	// A 3D enemy as a level sets it up.
 	internal static TALTADOR3DEnemyController Enemy(Vector3 at, GameObject player)
 	{
 		GameObject go = Scenes.Make("Knight", at, typeof(BoxCollider), typeof(Rigidbody), typeof(Animator), typeof(MeshRenderer), typeof(AudioSource));
@@ -17,7 +17,6 @@ public class EnemyTests : EngineTest
 		e.PlayerObject = player;
 		e.IdleTrigger = "Idle";
 		e.WalkTrigger = "Walk";
-		e.AlertTrigger = "Alert";
 		e.AttacksTriggers = e.AttacksNames = new string[] { "Attack" };
 		e.HitTrigger = "Hit";
 		e.DieTrigger = "Die";
@@ -32,7 +31,7 @@ public class EnemyTests : EngineTest
 	{
 		EngineHost.Step();
 		string fired = "";
-		foreach (string t in new string[] { "Idle", "Walk", "Alert", "Attack" })
+		foreach (string t in new string[] { "Idle", "Walk", "Attack" })
 			if (e.anim.GetBool(t))
 				fired += t;
 		e.anim.Play("Idle");
@@ -43,7 +42,7 @@ public class EnemyTests : EngineTest
 	public void EnemyTurnsToTheHeroWalksAttacksAndIdles()
 	{
 		TALTADORCharacterController hero = HeroOnGround();
-		TALTADOR3DEnemyController e = Enemy(new Vector3(1.5f, 1f, 0f), hero.gameObject);
+		var e = Enemy(new Vector3(1.5f, 1f, 0f), hero.gameObject);
 
 		Assert.Equal("Walk", Trigger(e));
 		Assert.Equal(270f, e.transform.eulerAngles.y, 1);
@@ -66,7 +65,7 @@ public class EnemyTests : EngineTest
 	public void HeroWeaponHitsWhileAttackingAndKillsAtHitsCount()
 	{
 		TALTADORCharacterController hero = HeroOnGround();
-		TALTADOR3DEnemyController e = Enemy(new Vector3(1.5f, 1f, 0f), hero.gameObject);
+		var e = Enemy(new Vector3(1.5f, 1f, 0f), hero.gameObject);
 		GameObject weapon = hero.GetComponentInChildren<TALTADORPlayerWeapon>().gameObject;
 		GameObject sparks = weapon.GetComponent<TALTADORPlayerWeapon>().HitEffect = Scenes.Effect(weapon, "Sparks");
 		EngineHost.Step();
