@@ -14,14 +14,6 @@ public class TALTADOREvent
 		this.code = code;
 	}
 	
-	public string Name
-	{
-		get
-		{
-			return name;
-		}
-	}
-	
 	public string getCode()
 	{
 		return code;

@@ -27,14 +27,6 @@ public class TALTADORFsmController
 		private set;
 	}
 	
-	public TALTADORState CurrentState
-	{
-		get
-		{
-			return machine.CurrentState;
-		}
-	}
-	
 	public void handle(string code)
 	{
 		TALTADORState current = machine.CurrentState;

@@ -5,20 +5,9 @@ using UnityEngine;
 /// </summary>
 public class TALTADORStateMachine
 {
-	private TALTADORState initialState;
-	
 	public TALTADORStateMachine(TALTADORState initialState)
 	{
-		this.initialState = initialState;
 		CurrentState = initialState;
-	}
-	
-	public TALTADORState InitialState
-	{
-		get
-		{
-			return initialState;
-		}
 	}
 	
 	public TALTADORState CurrentState
