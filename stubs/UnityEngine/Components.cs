@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = Vector2.one;
+		public Vector2 mainTextureScale = new Vector2(1f, 1f);
 	}
 
 	public class Renderer : Component
@@ -216,8 +216,7 @@ namespace UnityEngine
 
 	/// <summary>
 	/// Parameters by name or hash, layer weights, and the current state, which the host puts it in
-	/// with Play. A trigger stays set, and reads through GetBool, until the state it leads to plays
-	/// or it is reset.
+	/// with Play. A trigger stays set, and reads through GetBool, until the state it leads to plays.
 	/// </summary>
 	public class Animator : Behaviour
 	{
@@ -259,7 +258,6 @@ namespace UnityEngine
 		public bool GetBool(int id) { bool v; return triggers.Contains(id) || (bools.TryGetValue(id, out v) && v); }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { triggers.Add(id); }
-		public void ResetTrigger(string name) { triggers.Remove(StringToHash(name)); }
 		public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
 		public float GetLayerWeight(int layerIndex) { float v; return weights.TryGetValue(layerIndex, out v) ? v : layerIndex == 0 ? 1f : 0f; }
 

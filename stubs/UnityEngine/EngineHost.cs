@@ -235,14 +235,12 @@ namespace UnityEngine
 		Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object waitingFor;
 		float resumeAt;
-		internal string methodName;
 		internal bool done;
 		int lastFrame = -1;
 
-		internal Coroutine(IEnumerator routine, string methodName)
+		internal Coroutine(IEnumerator routine)
 		{
 			stack.Push(routine);
-			this.methodName = methodName;
 		}
 
 		internal void Advance(MonoBehaviour owner)

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
 
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }

@@ -52,7 +52,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Destroy(Object obj, float t) { Destroy(obj); }
 		public static void DestroyImmediate(Object obj) { Destroy(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
@@ -143,8 +142,6 @@ namespace UnityEngine
 					if (p.playOnAwake)
 						p.Play();
 		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -364,8 +361,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 		internal List<Coroutine> coroutines = new List<Coroutine>();
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		/// <summary>Runs to its first yield at once, as in the engine.</summary>
@@ -378,28 +373,15 @@ namespace UnityEngine
 				return null;
 			}
 			IEnumerator routine = (IEnumerator)EngineHost.Invoke(this, m, m.GetParameters().Length == 0 ? null : new object[] { value });
-			return StartCoroutine(routine, methodName);
+			return StartCoroutine(routine);
 		}
 
-		Coroutine StartCoroutine(IEnumerator routine, string methodName)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine c = new Coroutine(routine, methodName);
+			Coroutine c = new Coroutine(routine);
 			coroutines.Add(c);
 			c.Advance(this);
 			return c;
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in coroutines)
-				if (c.methodName == methodName)
-					c.done = true;
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in coroutines)
-				c.done = true;
 		}
 	}
 

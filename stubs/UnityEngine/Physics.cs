@@ -111,14 +111,6 @@ namespace UnityEngine
 		protected override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public float radius = 0.5f, height = 2f;
-		protected override Vector3 LocalSize { get { return new Vector3(radius * 2f, height, radius * 2f); } }
-	}
-
-	public class MeshCollider : Collider { }
-
 	public class HingeJoint : Component
 	{
 		public Rigidbody connectedBody;

@@ -46,12 +46,9 @@ namespace UnityEngine
 		public static bool GetButton(string name) { return held.Contains(name); }
 		public static bool GetButtonDown(string name) { return down.Contains(name); }
 		public static bool GetButtonUp(string name) { return up.Contains(name); }
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return held.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return up.Contains(button); }
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 
