@@ -100,7 +100,6 @@ namespace UnityEngine
 				foreach (Coroutine c in b.coroutines.ToArray())
 					if (!b.destroyed && b.gameObject.activeInHierarchy)
 						c.Advance(b);
-			Call("LateUpdate");
 			Call("OnGUI");
 			GUILayout.clicked = null;
 			Input.EndFrame();
@@ -126,8 +125,8 @@ namespace UnityEngine
 		static void Contact(string message, Collider ca, Collider cb, GameObject a, GameObject b)
 		{
 			bool collision = message.StartsWith("OnCollision");
-			a.SendMessage(message, collision ? (object)new Collision(b, cb, a) : cb, SendMessageOptions.DontRequireReceiver);
-			b.SendMessage(message, collision ? (object)new Collision(a, ca, b) : ca, SendMessageOptions.DontRequireReceiver);
+			a.SendMessage(message, collision ? (object)new Collision(b, a) : cb, SendMessageOptions.DontRequireReceiver);
+			b.SendMessage(message, collision ? (object)new Collision(a, b) : ca, SendMessageOptions.DontRequireReceiver);
 		}
 
 		internal static IEnumerable<MonoBehaviour> Live()
@@ -159,13 +158,9 @@ namespace UnityEngine
 				if (b.awoken && !b.started && b.enabled && b.gameObject.activeInHierarchy && !b.destroyed)
 				{
 					b.started = true;
-					MethodInfo m = FindMessage(b.GetType(), "Start");
-					if (m != null && m.GetParameters().Length == 0)
-					{
-						IEnumerator routine = Invoke(b, m, null) as IEnumerator;
-						if (routine != null)
-							b.StartCoroutine(routine);
-					}
+					IEnumerator routine = CallOn(b, "Start") as IEnumerator;
+					if (routine != null)
+						b.StartCoroutine(routine);
 				}
 			}
 		}
@@ -177,11 +172,10 @@ namespace UnityEngine
 					CallOn(b, message);
 		}
 
-		static void CallOn(MonoBehaviour b, string message)
+		static object CallOn(MonoBehaviour b, string message)
 		{
 			MethodInfo m = FindMessage(b.GetType(), message);
-			if (m != null && m.GetParameters().Length == 0)
-				Invoke(b, m, null);
+			return m != null && m.GetParameters().Length == 0 ? Invoke(b, m, null) : null;
 		}
 
 		/// <summary>

@@ -293,14 +293,11 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random generator = new System.Random(0);
-
-		public static int seed { set { generator = new System.Random(value); } }
+		static readonly System.Random generator = new System.Random(0);
 
 		/// <summary>The int form leaves max out; the float form may return either end.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
-		public static float value { get { return (float)generator.NextDouble(); } }
 	}
 
 	public struct Color

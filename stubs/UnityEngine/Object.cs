@@ -166,27 +166,12 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-		public Component[] GetComponents(Type type) { return components.Where(type.IsInstanceOfType).ToArray(); }
-
 		/// <summary>Skips inactive objects, the object itself included.</summary>
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T[] GetComponentsInChildren<T>()
 		{
-			List<T> found = new List<T>();
-			Collect(found, includeInactive);
-			return found.ToArray();
-		}
-
-		void Collect<T>(List<T> found, bool includeInactive)
-		{
-			if (!includeInactive && !activeInHierarchy)
-				return;
-			found.AddRange(components.OfType<T>());
-			foreach (Transform child in mTransform.children.ToArray())
-				child.gameObject.Collect(found, includeInactive);
+			return mTransform.Descendants().Where(t => t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -329,10 +314,8 @@ namespace UnityEngine
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Collider collider { get { return gameObject.collider; } }

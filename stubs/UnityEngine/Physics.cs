@@ -35,8 +35,6 @@ namespace UnityEngine
 			sleeping = false;
 		}
 
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-
 		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
 
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
@@ -84,8 +82,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		public Vector3 center;
 
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
-
 		protected virtual Vector3 LocalSize { get { return Vector3.one; } }
 
 		/// <summary>The world box: the collider's size scaled by the object's, around its centre.</summary>
@@ -120,39 +116,29 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Vector3 point;
 	}
 
 	/// <summary>What a script's OnCollision… gets about the other object.</summary>
 	public class Collision
 	{
 		public GameObject gameObject { get; private set; }
-		public Collider collider { get; private set; }
 		public Rigidbody rigidbody { get; private set; }
-		public Transform transform { get { return gameObject.transform; } }
 		public ContactPoint[] contacts { get; private set; }
-		public Vector3 relativeVelocity { get; private set; }
 
-		internal Collision(GameObject other, Collider otherCollider, GameObject self)
+		/// <summary>The contact point is taken halfway between the two objects.</summary>
+		internal Collision(GameObject other, GameObject self)
 		{
 			gameObject = other;
-			collider = otherCollider;
 			rigidbody = other.GetComponent<Rigidbody>();
-			Vector3 point = (other.transform.position + self.transform.position) * 0.5f;
-			contacts = new ContactPoint[] { new ContactPoint { point = point, normal = (self.transform.position - other.transform.position).normalized, thisCollider = self.GetComponent<Collider>(), otherCollider = otherCollider } };
-			Rigidbody mine = self.GetComponent<Rigidbody>();
-			relativeVelocity = (mine == null ? Vector3.zero : mine.velocity) - (rigidbody == null ? Vector3.zero : rigidbody.velocity);
+			contacts = new ContactPoint[] { new ContactPoint { point = (other.transform.position + self.transform.position) * 0.5f } };
 		}
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
-		public float distance;
+		public Vector3 point;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public static class Physics
@@ -169,9 +155,7 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit hit; return Raycast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit hit; return Raycast(origin, direction, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit hit; return Raycast(origin, direction, out hit, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers); }
 
 		/// <summary>
 		/// The nearest enabled collider of an active object on the mask that the ray enters within
@@ -191,16 +175,14 @@ namespace UnityEngine
 				if (t < 0f || t > distance || t >= best)
 					continue;
 				best = t;
-				hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t), normal = -ray.direction };
+				hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(t) };
 			}
 			return hitInfo.collider != null;
 		}
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, DefaultRaycastLayers); }
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
-			return Colliders(layerMask).Where(c => Vector3.Distance(c.bounds.ClosestPoint(position), position) <= radius).ToArray();
+			return Colliders(DefaultRaycastLayers).Where(c => Vector3.Distance(c.bounds.ClosestPoint(position), position) <= radius).ToArray();
 		}
 	}
 }
