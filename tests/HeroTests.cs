@@ -372,6 +372,19 @@ public class HeroTests : EngineTest
 		Assert.Same(rope.rigidbody, hero.hingeJoint.connectedBody);
 		hero.breakRopeJoint();
 		Assert.Null(hero.hingeJoint);
+
+		// Let go of one rope, and the next one hangs him again.
+		GameObject rope2 = Box("Rope", 60f * Vector3.up);
+		rope2.AddComponent<Rigidbody>();
+		Hit(hero, rope2);
+		Assert.Same(rope2.rigidbody, hero.hingeJoint.connectedBody);
+		hero.rigidbody.velocity = Vector3.zero;
+		Input.Release("Jump");
+		Step();
+		Input.Press("Jump");
+		Step();
+		Assert.Equal(hero.JumpForce, hero.rigidbody.velocity.y, 3);
+		hero.breakRopeJoint();
 		hero.setOnFastPlatform(platform);
 		Assert.Same(platform.rigidbody, hero.hingeJoint.connectedBody);
 		Assert.Equal(RigidbodyConstraints.FreezeRotation, hero.rigidbody.constraints);

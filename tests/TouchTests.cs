@@ -23,10 +23,17 @@ public class TouchTests : EngineTest
 	public void HeldTouchFiresOnceUnlessTurbo()
 	{
 		TALTADORJoystickButton pause = UI.Stick(Type.BUTTON_PAUSE, Scenes.Make("Menu", Vector3.zero));
+		Color own = pause.guiTexture.color;
 		UI.Touch(pause);
 		Time.timeScale = 1f;
-		UI.Touch(pause, TouchPhase.Stationary);
+		for (int i = 0; i < 3; i++)
+		{
+			UI.Touch(pause, TouchPhase.Stationary);
+			Assert.Equal(Color.red, pause.guiTexture.color);
+		}
 		Assert.Equal(1f, Time.timeScale);
+		Host.Step(2);
+		Assert.Equal(own, pause.guiTexture.color);
 		pause.EnableTurbo = true;
 		UI.Touch(pause, TouchPhase.Stationary);
 		Assert.Equal(0f, Time.timeScale);

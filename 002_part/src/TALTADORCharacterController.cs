@@ -618,8 +618,8 @@ public class TALTADORCharacterController : MonoBehaviour
 			
 			onRope = true;
 			
-			// Rope hanging is a HingeJoint added to the player; breakRopeJoint removes it. onRope
-			// is never reset here, so this branch attaches only once.
+			// Rope hanging is a HingeJoint added to the player; breakRopeJoint removes it and
+			// resets onRope, so this branch attaches once per rope hang.
 			HingeJoint joint = gameObject.AddComponent<HingeJoint>();
 			
 			joint.connectedBody = pCollision.gameObject.rigidbody;
@@ -1165,6 +1165,7 @@ public class TALTADORCharacterController : MonoBehaviour
 		if (gameObject.rigidbody.hingeJoint != null)
 		{
 			UnityEngine.Debug.Log("Break joint");
+			onRope = false;
 			gameObject.rigidbody.hingeJoint.breakForce = 0.001f;
 			Destroy(gameObject.rigidbody.hingeJoint);
 		}

@@ -128,6 +128,9 @@ public class TALTADORJoystickButton : MonoBehaviour
             
             if (fingerDown && touchCount > 0)
             {
+                // found means some finger is over the button this frame.
+                found = true;
+
                 //if touch is not down, process button event or if it's requested to enable turbo mode
                 if (!isButtonDown || EnableTurbo)
                 {
@@ -198,9 +201,6 @@ public class TALTADORJoystickButton : MonoBehaviour
                             }
                         
                     }
-
-                    // found means some finger is over the button this frame.
-                    found = true;
                 }
             }
         }
