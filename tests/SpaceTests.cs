@@ -162,19 +162,26 @@ public class SpaceTests : EngineTest
 	[Fact]
 	public void PathTriggerSwitchesCameraAndShipToNewPath()
 	{
-		ship = Scenes.Make("Spaceship", Vector3.zero, typeof(TALTADORSpaceShipController));
+		ship = Scenes.Make("Spaceship", Vector3.down, typeof(TALTADORSpaceShipController));
 		iTweenEvent old = Tagged("PathPivot", Vector3.zero, typeof(BoxCollider), typeof(iTweenEvent)).GetComponent<iTweenEvent>();
 		iTweenEvent next = Tagged("Next", Vector3.zero, typeof(iTweenEvent)).GetComponent<iTweenEvent>();
-		old.Path = next.Path = new[] { Vector3.zero, Vector3.one };
+		old.Path = new[] { Vector3.zero, Vector3.one };
+		next.Path = new[] { 5f * Vector3.up, new Vector3(0.1f, 5f, 0f) };
+		ship.GetComponent<TALTADORSpaceShipController>().CameraPivot = old.gameObject;
 		Scenes.MainCamera(old.gameObject);
 		var p = Tagged("Turn", Vector3.zero, typeof(TALTADORPathAdjustmentTrigger)).GetComponent<TALTADORPathAdjustmentTrigger>();
 		p.NewPathToFollow = next.gameObject;
 		p.PlayerObject = ship;
 		old.Play();
-		EngineHost.Step();
+		EngineHost.Step(10);
 		EngineHost.Contact("OnTriggerEnter", p.gameObject, old.gameObject);
 		Assert.True(next.IsPlaying && !old.IsPlaying);
 		Assert.Same(next.gameObject, Camera.main.GetComponent<TALTADORCameraController>().Target);
 		Assert.Same(next.gameObject, ship.GetComponent<TALTADORSpaceShipController>().CameraPivot);
+		EngineHost.Step();
+		Assert.Equal(old.transform.position + Vector3.down, ship.transform.position);
+		Vector3 offset = ship.transform.position - next.Path[0];
+		EngineHost.Step(10);
+		Assert.Equal(next.Path[1] + offset, ship.transform.position);
 	}
 }
