@@ -137,11 +137,12 @@ public class VehicleTests : EngineTest
 		Input.Press("Jump");
 		Step();
 		Assert.True(hero.Pause && m.particleSystem.isPlaying);
-		while (hero.Pause)
+		for (int i = 0; i < 2000 && hero.Pause; i++)
 		{
 			Thread.Sleep(5);
 			Step();
 		}
+		Assert.False(hero.Pause);
 		Assert.True(Vector3.Distance(ship.transform.position, air.Pivot.transform.position) < 0.1f);
 		Assert.Equal(Vector3.zero, ship.rigidbody.velocity);
 		Assert.InRange(hero.AirTime, 15, 25);

@@ -10,7 +10,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color = Color.white;
 		public Vector2 mainTextureOffset;
 		public Vector2 mainTextureScale = new Vector2(1f, 1f);
 	}
@@ -24,8 +23,6 @@ namespace UnityEngine
 
 		/// <summary>The host sets the drawn size; the box follows the object.</summary>
 		public Vector3 size = Vector3.one;
-
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale)); } }
 
@@ -61,7 +58,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class TextMesh : Component
@@ -95,7 +91,6 @@ namespace UnityEngine
 	{
 		public float duration = 5f;
 		public bool loop = true, playOnAwake = true;
-		public float startSize = 1f, startSpeed = 5f;
 		bool playing;
 		float startedAt;
 
@@ -114,7 +109,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public TransparencySortMode transparencySortMode;
 

@@ -310,8 +310,6 @@ namespace UnityEngine
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -332,7 +330,6 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
 
 		public bool Contains(Vector3 p)
 		{

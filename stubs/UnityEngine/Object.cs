@@ -106,8 +106,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -187,7 +185,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
 		/// <summary>
 		/// Calls the method on every script of this object that has it, public or private, declared
@@ -214,12 +211,10 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		public void BroadcastMessage(string methodName)
 		{
 			foreach (Transform t in mTransform.Descendants())
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+				t.gameObject.SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
 		}
 
 		internal void DestroyTree()
@@ -323,15 +318,11 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject.audio; } }
 		public GUITexture guiTexture { get { return gameObject.guiTexture; } }
 		public GUIText guiText { get { return gameObject.guiText; } }
-		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
 		public Camera camera { get { return gameObject.camera; } }
-		public Light light { get { return gameObject.light; } }
 		public HingeJoint hingeJoint { get { return gameObject.hingeJoint; } }
 
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
 	}
 
 	public class Behaviour : Component
@@ -344,10 +335,8 @@ namespace UnityEngine
 		internal bool awoken, started;
 		internal List<Coroutine> coroutines = new List<Coroutine>();
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
 		/// <summary>Runs to its first yield at once, as in the engine.</summary>
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo m = EngineHost.FindMessage(GetType(), methodName);
 			if (m == null)
@@ -355,7 +344,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			IEnumerator routine = (IEnumerator)EngineHost.Invoke(this, m, m.GetParameters().Length == 0 ? null : new object[] { value });
+			IEnumerator routine = (IEnumerator)EngineHost.Invoke(this, m, null);
 			return StartCoroutine(routine);
 		}
 

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration, Impulse }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -15,24 +15,23 @@ namespace UnityEngine
 		None = 0,
 		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
 		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool useGravity = true, isKinematic;
+		public bool useGravity = true;
 		public RigidbodyConstraints constraints;
-		public bool sleeping;
 
-		public void Sleep() { sleeping = true; }
+		/// <summary>With no solver there is nothing to put to sleep.</summary>
+		public void Sleep() { }
 
-		/// <summary>Impulse F/m, Force F/m·dt, Acceleration F·dt, VelocityChange F.</summary>
+		/// <summary>Impulse F/m, Force F/m·dt, Acceleration F·dt.</summary>
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			velocity += Change(force, mode);
-			sleeping = false;
 		}
 
 		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
@@ -59,15 +58,12 @@ namespace UnityEngine
 			{
 				case ForceMode.Impulse: return f / mass;
 				case ForceMode.Force: return f / mass * Time.fixedDeltaTime;
-				case ForceMode.Acceleration: return f * Time.fixedDeltaTime;
-				default: return f;
+				default: return f * Time.fixedDeltaTime;
 			}
 		}
 
 		internal void Integrate(float dt)
 		{
-			if (isKinematic)
-				return;
 			Vector3 step = velocity * dt;
 			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) step.x = 0f;
 			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) step.y = 0f;
@@ -80,17 +76,16 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public Vector3 center;
 
 		protected virtual Vector3 LocalSize { get { return Vector3.one; } }
 
-		/// <summary>The world box: the collider's size scaled by the object's, around its centre.</summary>
+		/// <summary>The world box: the collider's size scaled by the object's, around the object.</summary>
 		public Bounds bounds
 		{
 			get
 			{
 				Vector3 s = Vector3.Scale(LocalSize, transform.lossyScale);
-				return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+				return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
 			}
 		}
 	}
@@ -152,7 +147,6 @@ namespace UnityEngine
 				.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToArray();
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit hit; return Raycast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit hit; return Raycast(origin, direction, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit hit; return Raycast(origin, direction, out hit, distance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }

@@ -16,17 +16,16 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum KeyCode { None, Space, Escape, Return, A, D, E, S, T, W, Mouse0 }
+	public enum KeyCode { Space, Escape, E, T, W }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Stationary }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 
-		public Touch(Vector2 position, TouchPhase phase) { fingerId = 0; this.position = position; this.phase = phase; }
+		public Touch(Vector2 position, TouchPhase phase) { this.position = position; this.phase = phase; }
 	}
 
 	/// <summary>
@@ -47,7 +46,6 @@ namespace UnityEngine
 		public static bool GetButtonDown(string name) { return down.Contains(name); }
 		public static bool GetButtonUp(string name) { return up.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetMouseButton(int button) { return held.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(button); }
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal List<Transform> children = new List<Transform>();
@@ -66,12 +64,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -87,25 +79,11 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+		/// <summary>Moves along the object's own axes.</summary>
+		public void Translate(float x, float y, float z) { position += TransformDirection(new Vector3(x, y, z)); }
 
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * q;
-			else
-				rotation = q * rotation;
-		}
+		/// <summary>Turns about the object's own axes.</summary>
+		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
