@@ -31,5 +31,9 @@ public class TikiTests : EngineTest
 		Assert.Equal(0.5f, anim.GetFloat("speed"));
 		Assert.Equal(0.08f, anim.GetFloat("direction"), 4);
 		Assert.True(anim.GetBool("jump") && anim.GetBool("attack") && anim.GetBool("tiki_dance"));
+
+		tiki.has_knife = false;
+		EngineHost.Step();
+		Assert.Equal(0f, anim.GetLayerWeight(1));
 	}
 }

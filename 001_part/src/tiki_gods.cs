@@ -65,7 +65,7 @@ public class tiki_gods : MonoBehaviour
 		if (has_knife || has_spear)
 			anim.SetLayerWeight (1, 1f);
 		else
-			anim.SetLayerWeight (0, 1f);
+			anim.SetLayerWeight (1, 0f);
 	}
 
 	public new void show_knife (bool val)
@@ -80,7 +80,7 @@ public class tiki_gods : MonoBehaviour
 		if (has_knife || has_spear)
 			anim.SetLayerWeight (1, 1f);
 		else
-			anim.SetLayerWeight (0, 1f);
+			anim.SetLayerWeight (1, 0f);
 	}
 
 	public new void Update ()
