@@ -113,6 +113,7 @@ public class HazardTests : EngineTest
 		wood.BreakableParts = Scenes.Child(wood.gameObject, "Parts");
 		Rigidbody part = Scenes.Child(wood.BreakableParts, "Part", typeof(Rigidbody), typeof(MeshRenderer)).rigidbody;
 		wood.BreakableParts.SetActive(false);
+		part.transform.position = Vector3.right;
 		Transform spear = Prop<TALTADOREnemyWeapon>(Vector3.zero).transform, boulder = Scenes.Make("Boulder", Vector3.zero, typeof(BoxCollider)).transform;
 		spear.tag = boulder.tag = "Enemy";
 		EngineHost.Step();
@@ -121,7 +122,7 @@ public class HazardTests : EngineTest
 
 		Meet("TriggerEnter", boulder, wood);
 		Assert.False(wood.renderer.enabled || wood.collider.enabled);
-		Assert.True(sign.renderer.enabled && part.renderer.enabled && part.gameObject.activeInHierarchy && part.velocity != Vector3.zero);
+		Assert.True(sign.renderer.enabled && part.renderer.enabled && part.gameObject.activeInHierarchy && part.velocity.x > 0f);
 	}
 
 	[Fact]
@@ -159,7 +160,7 @@ public class HazardTests : EngineTest
 		TALTADORCharacterController hero = HeroOnGround();
 		TALTADOR2DWaterGen gen = Scenes.Make("WaterGen", new Vector3(5f, 5f, 0f), typeof(TALTADOR2DWaterGen)).GetComponent<TALTADOR2DWaterGen>();
 		gen.WaterTemplate = Scenes.Make("Drop", Vector3.zero, typeof(SphereCollider), typeof(Rigidbody));
-		gen.ParticlesCount = 1;
+		gen.ParticlesCount = 2;
 		TALTADOR2DWaterController create = Prop<TALTADOR2DWaterController>(Vector3.zero), destroy = Prop<TALTADOR2DWaterController>(Vector3.zero);
 		create.WaterGenerator = destroy.WaterGenerator = gen.gameObject;
 		destroy.ControlActions = TALTADOR2DWaterController.ControlAction.TALTADORWater_Destroy;
@@ -167,14 +168,18 @@ public class HazardTests : EngineTest
 		Meet("TriggerEnter", hero, create);
 		EngineHost.Step(2);
 		Assert.Empty(Bodies("Drop(Clone)"));
+		Thread.Sleep(210);
+		EngineHost.Step(2);
+		Assert.Single(Bodies("Drop(Clone)"));
+
+		Meet("TriggerEnter", hero, destroy);
+		Assert.Empty(Bodies("Drop(Clone)").Concat(Bodies("Drop")));
+		Meet("TriggerEnter", hero, create);
 		for (int i = 0; i < 2; i++)
 		{
 			Thread.Sleep(210);
 			EngineHost.Step(2);
 		}
 		Assert.Single(Bodies("Drop(Clone)"));
-
-		Meet("TriggerEnter", hero, destroy);
-		Assert.Empty(Bodies("Drop(Clone)").Concat(Bodies("Drop")));
 	}
 }

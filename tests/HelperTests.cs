@@ -37,9 +37,10 @@ public class HelperTests : EngineTest
 	public void AutoDestructRemovesItsObjectOnceOffScreen()
 	{
 		Eye(Vector3.zero);
-		TALTADORAutoDestruct gone = Make<TALTADORAutoDestruct>(50f, typeof(MeshRenderer)), seen = Make<TALTADORAutoDestruct>(50f, typeof(MeshRenderer)), late = Make<TALTADORAutoDestruct>(0f, typeof(MeshRenderer));
+		TALTADORAutoDestruct gone = Make<TALTADORAutoDestruct>(50f), seen = Make<TALTADORAutoDestruct>(50f, typeof(MeshRenderer)), late = Make<TALTADORAutoDestruct>(0f, typeof(MeshRenderer));
 		seen.DestroyAfterVisibility = seen.ImmediateDestroy = late.DestroyAfterVisibility = true;
 		late.waitToDestoryTime = 0.5f;
+		Scenes.Child(gone.gameObject, "Body", typeof(MeshRenderer));
 		EngineHost.Step();
 		Assert.True(gone == null && seen != null);
 		seen.transform.position = Vector3.zero;

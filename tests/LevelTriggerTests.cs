@@ -68,6 +68,12 @@ public class LevelTriggerTests : EngineTest
 		Near(new Vector3(-4f, 3f, -10f), cam.transform.position);
 		Assert.Equal(cam.transform.position, sky.transform.position);
 		Assert.Equal(30f, cam.transform.eulerAngles.y, 0);
+		TALTADORCameraAdjustmentTrigger turn = Trigger<TALTADORCameraAdjustmentTrigger>();
+		turn.ChangeRotation = true;
+		turn.NewRotation = new Vector3(0f, 60f, 0f);
+		Enter(hero, turn);
+		EngineHost.Run(20f);
+		Assert.Equal(60f, cam.transform.eulerAngles.y, 0);
 
 		TALTADORCameraZoomTrigger zoom = Trigger<TALTADORCameraZoomTrigger>();
 		zoom.NewZoom = 0.25f;

@@ -120,7 +120,7 @@ public class ProgressTests : EngineTest
 	}
 
 	[Fact]
-	public void WinningPlatformCountsTheScoreButTrialSavesNothing()
+	public void WinningPlatformCountsTheScoreOnceTrialSavesNothingAndPaidKeepsTheBest()
 	{
 		LS.LevelName = "Level_14";
 		TALTADORDontDestroy keeper = Scenes.Keeper();
@@ -145,6 +145,19 @@ public class ProgressTests : EngineTest
 		Assert.True(p.LeftGem.GetComponent<Animator>().GetBool("Collect") && p.BackgroundLayer.GetComponent<Animator>().GetBool("Appear"));
 		Assert.True(p.WinningUI.activeSelf && !p.HideList[0].renderer.enabled);
 		Assert.False(PlayerPrefs.HasKey("Level_14"));
+		p.WinningUI.SetActive(false);
+		Thread.Sleep(52);
+		Host.Step();
+		Assert.False(p.WinningUI.activeSelf);
+
+		UI.Paid();
+		PlayerPrefs.SetInt("Level_14", 5);
+		p = Platform(false);
+		Host.Step();
+		Host.Contact("OnTriggerEnter", hero.gameObject, p.gameObject);
+		Host.Run(5.1f);
+		CountUp(p);
+		Assert.Equal(5, PlayerPrefs.GetInt("Level_14"));
 	}
 
 	[Fact]

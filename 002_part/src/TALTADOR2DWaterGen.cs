@@ -18,7 +18,7 @@ public class TALTADOR2DWaterGen : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// The template itself is tracked, so DestroyWaterObjects destroys it too.
+		// The template itself is tracked, so DestroyWaterObjects hides it too.
 		particles.Add(WaterTemplate);
 		SphereCollider[] sp = WaterTemplate.GetComponents<SphereCollider>();
 		foreach(SphereCollider s in sp){
@@ -28,6 +28,9 @@ public class TALTADOR2DWaterGen : MonoBehaviour {
 	}
 	
 	public void DestroyWaterObjects(){
+		// Later drops are copied from the template, so it is hidden, not destroyed.
+		particles.Remove(WaterTemplate);
+		WaterTemplate.SetActive(false);
 		foreach(GameObject go in particles)
 		{
 			Destroy(go);
@@ -54,6 +57,7 @@ public class TALTADOR2DWaterGen : MonoBehaviour {
 				GameObject g = (GameObject)Instantiate(WaterTemplate
 					, transform.position 
 						+ new Vector3(Random.Range(-rand,rand),Random.Range(-rand,rand),0),new Quaternion());
+				g.SetActive(true);
 				SphereCollider[] sp = g.GetComponents<SphereCollider>();
 				foreach(SphereCollider s in sp){
 					s.enabled = true;

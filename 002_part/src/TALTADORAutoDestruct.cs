@@ -55,7 +55,7 @@ public class TALTADORAutoDestruct : MonoBehaviour {
 		}
 		else
 		{	
-			if(!renderer.isVisible)
+			if(!mRen.isVisible)
 			{
 				Destroy(gameObject);
 			}

@@ -38,7 +38,7 @@ public class TALTADORBreakable : MonoBehaviour {
 				Rigidbody[] bodies = this.GetComponentsInChildren<Rigidbody>();
 				foreach (Rigidbody body in bodies)
 				{
-					body.AddExplosionForce(ExplosionForce, body.gameObject.transform.position, 3);
+					body.AddExplosionForce(ExplosionForce, this.transform.position, 3);
 				}
 				
 				broken = true;

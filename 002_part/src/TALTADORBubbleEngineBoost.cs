@@ -30,8 +30,10 @@ public class TALTADORBubbleEngineBoost : MonoBehaviour {
             if (ToolType == BubbleEngineTools.Engine_Boost)
                 timer.Start();
 
-            // Hidden rather than destroyed, so FixedUpdate keeps running until the effect ends.
+            // Hidden rather than destroyed, so FixedUpdate keeps running until the effect ends. Its
+            // trigger is switched off, so the tool acts once.
             this.GetComponentInChildren<SpriteRenderer>().enabled = false;
+            this.collider.enabled = false;
             this.BubbleShip = other.gameObject;
             activateTool = true;
             this.GetComponentInChildren<ParticleSystem>().Stop(); 

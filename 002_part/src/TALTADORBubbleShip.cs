@@ -62,7 +62,8 @@ public class TALTADORBubbleShip : MonoBehaviour {
                 // such guard.
                 if (!dead)
                 {
-                    audio.Play();
+                    if (this.audio != null)
+                        audio.Play();
                     dead = true;
                 }
             }
@@ -79,7 +80,7 @@ public class TALTADORBubbleShip : MonoBehaviour {
         Rigidbody[] parts = BreakableGlass.GetComponentsInChildren<Rigidbody>();
         foreach (Rigidbody p in parts)
         {
-            p.AddExplosionForce(ExplosionForce, p.gameObject.transform.position, 3);
+            p.AddExplosionForce(ExplosionForce, this.transform.position, 3);
         }
     }
 

@@ -40,6 +40,9 @@ public class TALTADORCameraAdjustmentTrigger : MonoBehaviour {
 			
 			if (ChangeRotation)	
 			{
+				// A later trigger takes the turn over from the ones before it.
+				foreach (TALTADORCameraAdjustmentTrigger trigger in FindObjectsOfType<TALTADORCameraAdjustmentTrigger>())
+					trigger.startChanging = false;
 				startChanging = true;
 				// The turn keeps going every physics step after this, toward the target rotation.
 				newQuat.eulerAngles = NewRotation;
@@ -51,8 +54,8 @@ public class TALTADORCameraAdjustmentTrigger : MonoBehaviour {
 	{
 		if (startChanging) {
 			
-			// Uses a fixed factor of 0.005, not LerpSpeed, and since startChanging never resets it
-			// keeps running after the target is reached.
+			// Uses a fixed factor of 0.005, not LerpSpeed, and keeps running after the target is
+			// reached, until a later trigger takes over.
 			Camera.main.transform.rotation = Quaternion.Lerp(Camera.main.transform.rotation, newQuat,0.005f);
 			
 		}

@@ -145,6 +145,9 @@ public class TALTADORCartController : MonoBehaviour
 		if(other.gameObject.tag == "Player" && isPlayerInside == false)
 		{
 			ReleasePlayer();
+			
+			// FixedUpdate copies this to the player, so its kill tracking ends with the ride.
+			trackKills = false;
 		}
 	}
 	

@@ -17,13 +17,21 @@ public class TALTADORHammerMachine : MonoBehaviour
 
     private bool start = true;
 
+    private bool pushing;
+
     System.Collections.IEnumerator ApplyForce()
     {
         rigidbody.AddForce(Force, ForceMode.Force);
 
+        // Only the pulse's first push times it and the rest after it.
+        if (pushing)
+            yield break;
+        pushing = true;
+
         yield return new WaitForSeconds(ForceTime);
 
         start = false;
+        pushing = false;
 
         StartCoroutine("waitToApplyForce");
     }
@@ -52,7 +60,7 @@ public class TALTADORHammerMachine : MonoBehaviour
 	
 	/// <summary>
 	/// A new ApplyForce starts on every fixed step while both flags are true, so force is added
-	/// each step until the first ForceTime wait clears start.
+	/// each step until the first ForceTime wait clears start; the later ones only push.
 	/// </summary>
 	void FixedUpdate () {
 

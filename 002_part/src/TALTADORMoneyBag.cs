@@ -89,7 +89,7 @@ public class TALTADORMoneyBag : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (!renderer.isVisible)//optimization of offscreen objects
+        if (!taken && !renderer.isVisible)//optimization of offscreen objects
         {
             return;
         }

@@ -35,7 +35,7 @@ public class TALTADOROrbitor : MonoBehaviour
 	/// </summary>
 	void FixedUpdate ()
     {
-        if (!mRen.isVisible && !AlwaysRotate)//optimization of offscreen objects
+        if ((mRen == null || !mRen.isVisible) && !AlwaysRotate)//optimization of offscreen objects
         {
             return;
         }

@@ -140,6 +140,8 @@ public class TALTADORWinningPlatform : MonoBehaviour
                 }
                 else
                 {
+                    // The count is done: the finish runs once.
+                    this.start = false;
                     this.timer.Stop();
                     if (!this.NoBackgroundAnimation)
                     {
@@ -161,8 +163,8 @@ public class TALTADORWinningPlatform : MonoBehaviour
                     int num = ENKGUIScores.Score;
                     if (!TALTADORDontDestroy.IsInTrialMode)
                     {
-                        // Keyed by level name. Trial runs never write.
-                        PlayerPrefs.SetInt(TALTADORLoadScreen.LevelName, Mathf.Max(this.totalCount, num));
+                        // Keyed by level name, keeping the best score. Trial runs never write.
+                        PlayerPrefs.SetInt(TALTADORLoadScreen.LevelName, Mathf.Max(PlayerPrefs.GetInt(TALTADORLoadScreen.LevelName), num));
                         PlayerPrefs.Save();
                     }
                 }

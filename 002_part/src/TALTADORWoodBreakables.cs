@@ -46,7 +46,7 @@ public class TALTADORWoodBreakables : MonoBehaviour
             Rigidbody[] componentsInChildren3 = this.BreakableParts.GetComponentsInChildren<Rigidbody>();
             foreach (Rigidbody rigidbody in componentsInChildren3)
             {
-                rigidbody.AddExplosionForce(this.ExplosionForce, rigidbody.transform.position, this.ExplosionRadius);
+                rigidbody.AddExplosionForce(this.ExplosionForce, base.transform.position, this.ExplosionRadius);
             }
         }
     }

@@ -62,6 +62,8 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
+			if (IsNull(original))
+				throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject go = original as GameObject ?? ((Component)original).gameObject;
 			return go.Clone(null);
 		}
