@@ -12,7 +12,7 @@ public class menu : MonoBehaviour {
 	/// Each button arms one idol, and showing one weapon hides the other. DontRequireReceiver stops
 	/// an error when the target has no show_knife or show_spear.
 	/// </summary>
-	public new void OnGUI () {
+	public void OnGUI () {
 		GUILayout.BeginArea (new Rect (10, 10, 100, 500));
 		if (GUILayout.Button ("Tiki 1 Knife"))
 			tiki_god_1.SendMessage ("show_knife", true, SendMessageOptions.DontRequireReceiver);
@@ -27,9 +27,5 @@ public class menu : MonoBehaviour {
 		if (GUILayout.Button ("Tiki 3 Spear"))
 			tiki_god_3.SendMessage ("show_spear", true, SendMessageOptions.DontRequireReceiver);
 		GUILayout.EndArea ();
-	}
-
-	public new void Main () {
-
 	}
 }

@@ -30,7 +30,7 @@ public class tiki_gods : MonoBehaviour
 		key_dance = KeyCode.T;
 	}
 
-	public new void Awake ()
+	public void Awake ()
 	{
 		// Both weapons hang under the same hand attach bone. These paths must match the model
 		// hierarchy, or Find returns null.
@@ -43,7 +43,7 @@ public class tiki_gods : MonoBehaviour
 		anim.SetLayerWeight (0, 1f);
 	}
 
-	public new void Start ()
+	public void Start ()
 	{
 		// The spear is applied before the knife, so if both flags start true, the knife wins and
 		// the spear is hidden.
@@ -51,14 +51,13 @@ public class tiki_gods : MonoBehaviour
 		show_knife (has_knife);
 	}
 
-	public new void show_spear (bool val)
+	public void show_spear (bool val)
 	{
-		bool x = true;
 		has_spear = val;
 		spear_trans.gameObject.SetActive (val);		
 		// Arming one weapon clears the other, so only one is shown. Passing false leaves the other
 		// weapon untouched.
-		if (val == x) {
+		if (val) {
 			has_knife = false;
 			knife_trans.gameObject.SetActive (false);
 		}
@@ -68,12 +67,11 @@ public class tiki_gods : MonoBehaviour
 			anim.SetLayerWeight (1, 0f);
 	}
 
-	public new void show_knife (bool val)
+	public void show_knife (bool val)
 	{
-		bool x = true;
 		has_knife = val;
 		knife_trans.gameObject.SetActive (val);
-		if (val == x) {
+		if (val) {
 			has_spear = false;
 			spear_trans.gameObject.SetActive (false);
 		}
@@ -83,16 +81,15 @@ public class tiki_gods : MonoBehaviour
 			anim.SetLayerWeight (1, 0f);
 	}
 
-	public new void Update ()
+	public void Update ()
 	{
 		if (anim) {
-			AnimatorStateInfo currentBaseState = anim.GetCurrentAnimatorStateInfo (0);	// set our currentState variable to the current state of the Base Layer (0) of animation
-			float animSpeed = 0.25f;
+			float dampTime = 0.25f;
 			float v = Input.GetAxis ("Vertical");
 			float h = Input.GetAxis ("Horizontal");
 			anim.SetFloat (speed_hash, v);
 			// Direction is damped over 0.25 seconds, while speed takes the raw axis value.
-			anim.SetFloat ("direction", h, animSpeed, Time.deltaTime);
+			anim.SetFloat ("direction", h, dampTime, Time.deltaTime);
 						
 			if (Input.GetKeyDown (key_jump)) {
 				anim.SetTrigger (jump_hash);
@@ -116,13 +113,8 @@ public class tiki_gods : MonoBehaviour
 		}
 	}
 
-	public new void OnAnimatorMove ()
+	public void OnAnimatorMove ()
 	{
 			
-	}
-
-	public new void Main ()
-	{
-
 	}
 }
