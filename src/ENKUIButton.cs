@@ -14,7 +14,6 @@ public class ENKUIButton : MonoBehaviour
         TALTADORLoadScreen.LevelName = this.LevelName;
         Application.LoadLevel("LoadScreen");
         TALTADORLoadScreen.IsWinningScreen = false;
-        yield break;
     }
 
     public void LoadLevel()
@@ -86,15 +85,15 @@ public class ENKUIButton : MonoBehaviour
     {
         // On the first call, detach the button, remove the orbit components so they stop moving
         // it, and start the launch timer once.
-        if (this.firstIniti)
+        if (this.firstInit)
         {
             base.gameObject.transform.parent = null;
-            TALTADOROrbitor[] components = base.gameObject.GetComponents<TALTADOROrbitor>();
-            foreach (TALTADOROrbitor obj in components)
+            TALTADOROrbitor[] orbitors = base.gameObject.GetComponents<TALTADOROrbitor>();
+            foreach (TALTADOROrbitor orbitor in orbitors)
             {
-                UnityEngine.Object.Destroy(obj);
+                UnityEngine.Object.Destroy(orbitor);
             }
-            this.firstIniti = false;
+            this.firstInit = false;
             base.StartCoroutine("waitToLaunch");
         }
         // Runs every fixed step after a tap, so the button keeps closing in on the world origin
@@ -109,9 +108,9 @@ public class ENKUIButton : MonoBehaviour
         // Restores the renderer that a HideInfo tap turned off, so the credits are visible the
         // next time they are shown.
         this.CreditsImg.renderer.enabled = true;
-        foreach (GameObject gameObject in this.HideList)
+        foreach (GameObject hidden in this.HideList)
         {
-            gameObject.SetActive(true);
+            hidden.SetActive(true);
         }
     }
 
@@ -119,7 +118,6 @@ public class ENKUIButton : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
         this.hideInfo();
-        yield break;
     }
 
     private void FixedUpdate()
@@ -129,20 +127,17 @@ public class ENKUIButton : MonoBehaviour
         {
             return;
         }
-        int num = 0;
-        Ray ray = default(Ray);
-        num = Input.touchCount;
-        ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+        int touchCount = Input.touchCount;
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         // Acts only on the first fixed step with a touch. mouseDown then blocks repeats until
         // touchCount drops to 0. A ray that hits nothing leaves mouseDown false, so it retries
         // while the finger stays down.
-        if (num > 0 && !this.mouseDown)
+        if (touchCount > 0 && !this.mouseDown)
         {
             RaycastHit raycastHit;
             if (Physics.Raycast(ray, out raycastHit))
             {
-                GameObject gameObject = raycastHit.collider.gameObject;
-                if (gameObject == base.gameObject)
+                if (raycastHit.collider.gameObject == base.gameObject)
                 {
                     if (!this.BringToFront && !this.InfoButton && !this.HideInfo && !this.IsSettingsButton && !this.IsSoundOffButton && !this.IsSoundOnButton && !this.IsWebLinkButton && !this.IsPurchaseButton)
                     {
@@ -159,9 +154,9 @@ public class ENKUIButton : MonoBehaviour
                         else
                         {
                             this.CreditsImg.SetActive(true);
-                            foreach (GameObject gameObject2 in this.HideList)
+                            foreach (GameObject hidden in this.HideList)
                             {
-                                gameObject2.SetActive(false);
+                                hidden.SetActive(false);
                             }
                         }
                     }
@@ -217,13 +212,10 @@ public class ENKUIButton : MonoBehaviour
                     // Set for every button type, but only BringToFront buttons act on it.
                     this.clicked = true;
                 }
-                else
-                {
-                }
                 this.mouseDown = true;
             }
         }
-        else if (num == 0)
+        else if (touchCount == 0)
         {
             this.mouseDown = false;
         }
@@ -247,7 +239,7 @@ public class ENKUIButton : MonoBehaviour
 
     private bool done;
 
-    private bool firstIniti = true;
+    private bool firstInit = true;
 
     private bool isButtonActive;
 
