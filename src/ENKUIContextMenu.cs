@@ -13,14 +13,13 @@ public class ENKUIContextMenu : MonoBehaviour
         // Insets are authored for a 1255-pixel-wide screen. Both axes use the width factor, so
         // shapes keep their proportions. At 1920 wide the factor is about 1.53, so a 100x50 inset
         // becomes about 153x76.
-        float num = (float)Screen.width / 1255f;
-        float num2 = num;
-        this.MenuSoundOffButton.guiTexture.pixelInset = new Rect(num * this.MenuSoundOffButton.guiTexture.pixelInset.x, num2 * this.MenuSoundOffButton.guiTexture.pixelInset.y, num * this.MenuSoundOffButton.guiTexture.pixelInset.width, num2 * this.MenuSoundOffButton.guiTexture.pixelInset.height);
-        this.MenuSoundOnButton.guiTexture.pixelInset = new Rect(num * this.MenuSoundOnButton.guiTexture.pixelInset.x, num2 * this.MenuSoundOnButton.guiTexture.pixelInset.y, num * this.MenuSoundOnButton.guiTexture.pixelInset.width, num2 * this.MenuSoundOnButton.guiTexture.pixelInset.height);
-        this.MenuPlayButton.guiTexture.pixelInset = new Rect(num * this.MenuPlayButton.guiTexture.pixelInset.x, num2 * this.MenuPlayButton.guiTexture.pixelInset.y, num * this.MenuPlayButton.guiTexture.pixelInset.width, num2 * this.MenuPlayButton.guiTexture.pixelInset.height);
-        this.MenuReplayButton.guiTexture.pixelInset = new Rect(num * this.MenuReplayButton.guiTexture.pixelInset.x, num2 * this.MenuReplayButton.guiTexture.pixelInset.y, num * this.MenuReplayButton.guiTexture.pixelInset.width, num2 * this.MenuReplayButton.guiTexture.pixelInset.height);
-        this.MenuLevelsButton.guiTexture.pixelInset = new Rect(num * this.MenuLevelsButton.guiTexture.pixelInset.x, num2 * this.MenuLevelsButton.guiTexture.pixelInset.y, num * this.MenuLevelsButton.guiTexture.pixelInset.width, num2 * this.MenuLevelsButton.guiTexture.pixelInset.height);
-        this.MenuBackground.guiTexture.pixelInset = new Rect(num * this.MenuBackground.guiTexture.pixelInset.x, num2 * this.MenuBackground.guiTexture.pixelInset.y, num * this.MenuBackground.guiTexture.pixelInset.width, num2 * this.MenuBackground.guiTexture.pixelInset.height);
+        float scale = Screen.width / 1255f;
+        this.MenuSoundOffButton.guiTexture.pixelInset = new Rect(scale * this.MenuSoundOffButton.guiTexture.pixelInset.x, scale * this.MenuSoundOffButton.guiTexture.pixelInset.y, scale * this.MenuSoundOffButton.guiTexture.pixelInset.width, scale * this.MenuSoundOffButton.guiTexture.pixelInset.height);
+        this.MenuSoundOnButton.guiTexture.pixelInset = new Rect(scale * this.MenuSoundOnButton.guiTexture.pixelInset.x, scale * this.MenuSoundOnButton.guiTexture.pixelInset.y, scale * this.MenuSoundOnButton.guiTexture.pixelInset.width, scale * this.MenuSoundOnButton.guiTexture.pixelInset.height);
+        this.MenuPlayButton.guiTexture.pixelInset = new Rect(scale * this.MenuPlayButton.guiTexture.pixelInset.x, scale * this.MenuPlayButton.guiTexture.pixelInset.y, scale * this.MenuPlayButton.guiTexture.pixelInset.width, scale * this.MenuPlayButton.guiTexture.pixelInset.height);
+        this.MenuReplayButton.guiTexture.pixelInset = new Rect(scale * this.MenuReplayButton.guiTexture.pixelInset.x, scale * this.MenuReplayButton.guiTexture.pixelInset.y, scale * this.MenuReplayButton.guiTexture.pixelInset.width, scale * this.MenuReplayButton.guiTexture.pixelInset.height);
+        this.MenuLevelsButton.guiTexture.pixelInset = new Rect(scale * this.MenuLevelsButton.guiTexture.pixelInset.x, scale * this.MenuLevelsButton.guiTexture.pixelInset.y, scale * this.MenuLevelsButton.guiTexture.pixelInset.width, scale * this.MenuLevelsButton.guiTexture.pixelInset.height);
+        this.MenuBackground.guiTexture.pixelInset = new Rect(scale * this.MenuBackground.guiTexture.pixelInset.x, scale * this.MenuBackground.guiTexture.pixelInset.y, scale * this.MenuBackground.guiTexture.pixelInset.width, scale * this.MenuBackground.guiTexture.pixelInset.height);
     }
 
     private void Start()

@@ -92,11 +92,10 @@ public class TALTADORJoystickButton : MonoBehaviour
                 return;
             }
 
-            float scaleX = Screen.width/1255f;
-            float scaleY = scaleX;
+            float scale = Screen.width/1255f;
             isResized = true;
 
-            guiTexture.pixelInset = new Rect(scaleX * guiTexture.pixelInset.x, scaleY * guiTexture.pixelInset.y, scaleX * guiTexture.pixelInset.width, scaleY * guiTexture.pixelInset.height);
+            guiTexture.pixelInset = new Rect(scale * guiTexture.pixelInset.x, scale * guiTexture.pixelInset.y, scale * guiTexture.pixelInset.width, scale * guiTexture.pixelInset.height);
         }
 
         // Used when no PlayerObject is assigned. It stays null if the scene has no character
@@ -113,10 +112,8 @@ public class TALTADORJoystickButton : MonoBehaviour
 
     void Update()
     {
-        int touchCount = 0;
+        int touchCount = Input.touchCount;
         bool found = false;
-        
-        touchCount = Input.touchCount;
         
         // Every touch is tested, so any finger, not just the first, can press the button.
         for (int i = 0; i < touchCount; i++)
