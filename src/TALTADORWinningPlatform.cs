@@ -17,13 +17,12 @@ public class TALTADORWinningPlatform : MonoBehaviour
         if (this.NoBackgroundAnimation)
         {
             this.BackgroundLayer.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
-            foreach (object obj in this.BackgroundLayer.transform)
+            foreach (Transform child in this.BackgroundLayer.transform)
             {
-                Transform transform = (Transform)obj;
-                transform.gameObject.SetActive(true);
-                if (transform.renderer != null)
+                child.gameObject.SetActive(true);
+                if (child.renderer != null)
                 {
-                    transform.renderer.enabled = true;
+                    child.renderer.enabled = true;
                 }
             }
         }
@@ -38,7 +37,6 @@ public class TALTADORWinningPlatform : MonoBehaviour
         {
             this.allowStart = true;
         }
-        yield break;
     }
 
     private void OnTriggerEnter(Collider other)
@@ -58,22 +56,22 @@ public class TALTADORWinningPlatform : MonoBehaviour
                 this.JoystickObject.SetActive(false);
             }
             base.StartCoroutine("delayStart");
-            TALTADORDontDestroy endsc = UnityEngine.Object.FindObjectOfType<TALTADORDontDestroy>();
-            if (endsc != null)
+            TALTADORDontDestroy dontDestroy = UnityEngine.Object.FindObjectOfType<TALTADORDontDestroy>();
+            if (dontDestroy != null)
             {
-                endsc.audio.Stop();
+                dontDestroy.audio.Stop();
             }
             TALTADORLoadScreen.IsWinningScreen = true;
             this.WinningMusic.Play();
             this.FireworkSFX.Play();
             base.StartCoroutine("extraCheck");
-            foreach (GameObject gameObject in this.DisableList)
+            foreach (GameObject disabled in this.DisableList)
             {
-                gameObject.SetActive(false);
+                disabled.SetActive(false);
             }
-            foreach (GameObject gameObject2 in this.FireWorks)
+            foreach (GameObject firework in this.FireWorks)
             {
-                gameObject2.SetActive(true);
+                firework.SetActive(true);
             }
             if (this.UI != null)
             {
@@ -95,7 +93,6 @@ public class TALTADORWinningPlatform : MonoBehaviour
         yield return new WaitForSeconds(2f);
         this.start = true;
         this.timer.Start();
-        yield break;
     }
 
     private void FixedUpdate()
@@ -147,24 +144,24 @@ public class TALTADORWinningPlatform : MonoBehaviour
                     {
                         this.BackgroundLayer.GetComponent<Animator>().SetTrigger("Appear");
                     }
-                    foreach (GameObject gameObject in this.HideList)
+                    foreach (GameObject hidden in this.HideList)
                     {
-                        Renderer[] componentsInChildren = gameObject.GetComponentsInChildren<Renderer>();
-                        foreach (Renderer renderer in componentsInChildren)
+                        Renderer[] renderers = hidden.GetComponentsInChildren<Renderer>();
+                        foreach (Renderer r in renderers)
                         {
-                            renderer.enabled = false;
+                            r.enabled = false;
                         }
-                        if (gameObject.renderer != null)
+                        if (hidden.renderer != null)
                         {
-                            gameObject.renderer.enabled = false;
+                            hidden.renderer.enabled = false;
                         }
                     }
                     this.WinningUI.SetActive(true);
-                    int num = ENKGUIScores.Score;
+                    int score = ENKGUIScores.Score;
                     if (!TALTADORDontDestroy.IsInTrialMode)
                     {
                         // Keyed by level name, keeping the best score. Trial runs never write.
-                        PlayerPrefs.SetInt(TALTADORLoadScreen.LevelName, Mathf.Max(PlayerPrefs.GetInt(TALTADORLoadScreen.LevelName), num));
+                        PlayerPrefs.SetInt(TALTADORLoadScreen.LevelName, Mathf.Max(PlayerPrefs.GetInt(TALTADORLoadScreen.LevelName), score));
                         PlayerPrefs.Save();
                     }
                 }
