@@ -24,29 +24,29 @@ public class TALTADORWoodBreakables : MonoBehaviour
             this.exploded = true;
             // BreakableParts is still inactive, so its children are not in this list. Anything
             // tagged Breakable is also kept.
-            Renderer[] componentsInChildren = base.GetComponentsInChildren<Renderer>();
-            foreach (Renderer renderer in componentsInChildren)
+            Renderer[] renderers = base.GetComponentsInChildren<Renderer>();
+            foreach (Renderer r in renderers)
             {
-                if (renderer.gameObject.tag != "Breakable")
+                if (r.gameObject.tag != "Breakable")
                 {
-                    renderer.enabled = false;
+                    r.enabled = false;
                 }
             }
-            Collider[] componentsInChildren2 = base.GetComponentsInChildren<Collider>();
-            foreach (Collider collider in componentsInChildren2)
+            Collider[] colliders = base.GetComponentsInChildren<Collider>();
+            foreach (Collider c in colliders)
             {
-                if (collider.gameObject.tag != "Breakable")
+                if (c.gameObject.tag != "Breakable")
                 {
-                    collider.enabled = false;
+                    c.enabled = false;
                 }
             }
             // The pieces are switched on only after the intact model's renderers and colliders are
             // off.
             this.BreakableParts.SetActive(true);
-            Rigidbody[] componentsInChildren3 = this.BreakableParts.GetComponentsInChildren<Rigidbody>();
-            foreach (Rigidbody rigidbody in componentsInChildren3)
+            Rigidbody[] bodies = this.BreakableParts.GetComponentsInChildren<Rigidbody>();
+            foreach (Rigidbody body in bodies)
             {
-                rigidbody.AddExplosionForce(this.ExplosionForce, base.transform.position, this.ExplosionRadius);
+                body.AddExplosionForce(this.ExplosionForce, base.transform.position, this.ExplosionRadius);
             }
         }
     }
