@@ -399,13 +399,13 @@ public class TALTADORCharacterController : MonoBehaviour
 		wallHangingEvent = new TALTADOREvent("WallHanging", "16");
 		
 
-		TALTADORCommand Command_1 = new TALTADORCommand(Stand);
-		TALTADORCommand Command_2 = new TALTADORCommand(RunLeft);
-		TALTADORCommand Command_3 = new TALTADORCommand(RunRight);
-		TALTADORCommand Command_4 = new TALTADORCommand(Jump);
-		TALTADORCommand Command_5 = new TALTADORCommand(almostFalling);
-		TALTADORCommand Command_6 = new TALTADORCommand(wallJump);
-		TALTADORCommand Command_7 = new TALTADORCommand(this.Attack1);
+		TALTADORCommand standCommand = new TALTADORCommand(Stand);
+		TALTADORCommand runLeftCommand = new TALTADORCommand(RunLeft);
+		TALTADORCommand runRightCommand = new TALTADORCommand(RunRight);
+		TALTADORCommand jumpCommand = new TALTADORCommand(Jump);
+		TALTADORCommand almostFallingCommand = new TALTADORCommand(almostFalling);
+		TALTADORCommand wallJumpCommand = new TALTADORCommand(wallJump);
+		TALTADORCommand attack1Command = new TALTADORCommand(this.Attack1);
 		
 		
 		
@@ -431,7 +431,7 @@ public class TALTADORCharacterController : MonoBehaviour
 		WallHanging.addTransition(standEvent, Idle);
 		
 		WallJumping.addTransition(standEvent, Idle);
-		WallJumping.addAction(Command_6);
+		WallJumping.addAction(wallJumpCommand);
 		
 		Idle.addTransition(walkEvent, Walking);
 		Idle.addTransition(runLeftEvent, RunningLeft);
@@ -518,12 +518,12 @@ public class TALTADORCharacterController : MonoBehaviour
 		Attack3.addTransition(runRightEvent, RunningRight);
 		Attack3.addTransition(jumpEvent, Jumping);
 	
-		Idle.addAction(Command_1);
-		RunningLeft.addAction(Command_2);
-		RunningRight.addAction(Command_3);
-		Jumping.addAction(Command_4);
-		AlmostFalling.addAction(Command_5);
-		Attack1.addAction(Command_7);
+		Idle.addAction(standCommand);
+		RunningLeft.addAction(runLeftCommand);
+		RunningRight.addAction(runRightCommand);
+		Jumping.addAction(jumpCommand);
+		AlmostFalling.addAction(almostFallingCommand);
+		Attack1.addAction(attack1Command);
 		
 		stateMachine = new TALTADORStateMachine(Idle);
 		fsmController = new TALTADORFsmController(stateMachine);
