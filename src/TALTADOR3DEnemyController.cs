@@ -241,10 +241,9 @@ public class TALTADOR3DEnemyController : TALTADOREnemy
 	void setRunPhysics(float  speed)
 	{
 		Vector3 velocity = GetComponent<Rigidbody>().velocity;
-		float virelementVelocityX = speed;
 		// Mass times velocity gap sets x speed in one step: mass 2, vx 0.5, target 1 gives impulse
 		// 1.
-		float veloDiff = virelementVelocityX - velocity.x;
+		float veloDiff = speed - velocity.x;
 		float virForce = GetComponent<Rigidbody>().mass* veloDiff;
 		GetComponent<Rigidbody>().AddForce(new Vector3(virForce,0,0),ForceMode.Impulse);
 	}

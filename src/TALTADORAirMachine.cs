@@ -47,7 +47,7 @@ public class TALTADORAirMachine : MonoBehaviour {
 				// Eases 20% of the remaining distance per frame, so speed depends on frame rate.
 				ctr.BubbleShip.transform.position = Vector3.Slerp(ctr.BubbleShip.transform.position,Pivot.transform.position,0.2f);
 
-				float c = (float)timer.ElapsedMilliseconds/(float)fillTime;
+				float c = (float)timer.ElapsedMilliseconds/fillTime;
 				// At 2000 of 4000 ms, c = 0.5 and 10 of 20 air is added.
 				ctr.AirTime = currentAmount + (int)(AirAmount * c);
 			}else{

@@ -49,7 +49,7 @@ public class TALTADORBouncer : MonoBehaviour {
 		float yDistance = Mathf.Abs(body.transform.position.y - this.TargetObject.transform.position.y);
 		
 		float gravity = Physics.gravity.y;
-		float jumpAngle = this.Angle * Mathf.PI/180;
+		float jumpAngle = this.Angle * Mathf.Deg2Rad;
 		
 		float divident = Mathf.Cos(jumpAngle) * Mathf.Cos(jumpAngle);
 		
