@@ -67,9 +67,9 @@ public class TALTADORAirDefense : MonoBehaviour
 			}
 			else
 			{
-				GameObject virbullet;
-		        virbullet = (GameObject)Instantiate(HitEffect,other.contacts[0].point,new Quaternion());
-                virbullet.SetActive(true);
+				GameObject hitEffect;
+		        hitEffect = (GameObject)Instantiate(HitEffect,other.contacts[0].point,new Quaternion());
+                hitEffect.SetActive(true);
 				
 			}
 			HitCounts--;
@@ -131,18 +131,18 @@ public class TALTADORAirDefense : MonoBehaviour
 			 if(anim!=null)
 			   anim.SetBool("Fire",true);
 			
-			GameObject virbullet;
-			virbullet = (GameObject)Instantiate(LBullet,LBulletPivot.transform.position,new Quaternion());
-		    virbullet.transform.LookAt(Spaceship.transform.position + AimAccurcy);
-			virbullet.SetActive(true);
+			GameObject leftBullet;
+			leftBullet = (GameObject)Instantiate(LBullet,LBulletPivot.transform.position,new Quaternion());
+		    leftBullet.transform.LookAt(Spaceship.transform.position + AimAccurcy);
+			leftBullet.SetActive(true);
 			// Each bullet leaves at BulletSpeed divided by its mass.
-			virbullet.GetComponent<Rigidbody>().AddForce(BulletSpeed * virbullet.transform.forward,ForceMode.Impulse);	
+			leftBullet.GetComponent<Rigidbody>().AddForce(BulletSpeed * leftBullet.transform.forward,ForceMode.Impulse);	
 			
-			GameObject virbullet2;
-			virbullet2 = (GameObject)Instantiate(RBullet,RBulletPivot.transform.position,new Quaternion());
-		    virbullet2.transform.LookAt(Spaceship.transform.position + AimAccurcy);
-			virbullet2.SetActive(true);
-			virbullet2.GetComponent<Rigidbody>().AddForce(BulletSpeed * virbullet2.transform.forward,ForceMode.Impulse);	
+			GameObject rightBullet;
+			rightBullet = (GameObject)Instantiate(RBullet,RBulletPivot.transform.position,new Quaternion());
+		    rightBullet.transform.LookAt(Spaceship.transform.position + AimAccurcy);
+			rightBullet.SetActive(true);
+			rightBullet.GetComponent<Rigidbody>().AddForce(BulletSpeed * rightBullet.transform.forward,ForceMode.Impulse);	
 			if(ShootingSFX!=null)
 			{
 				ShootingSFX.Play();

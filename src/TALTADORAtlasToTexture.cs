@@ -57,22 +57,21 @@ public class TALTADORAtlasToTexture : MonoBehaviour
 		extraType.Add(typeof(TALTADORUnityAssetInfo));
 		extraType.Add(typeof(TALTADORUnityAssets));
 		
-		TextReader readWord = null;
 		// The serializer is built for the root type, with the asset and container types also
 		// registered so they can be read back from the atlas XML.
-		XmlSerializer readList = new XmlSerializer(typeof(TALTADORUnityAssets),extraType.ToArray());
+		XmlSerializer serializer = new XmlSerializer(typeof(TALTADORUnityAssets),extraType.ToArray());
 		
 		TextAsset FileRequest = Resources.Load(AssetsFile,typeof(TextAsset)) as TextAsset;
-		readWord = new StringReader(FileRequest.text);
+		TextReader reader = new StringReader(FileRequest.text);
 
 		
-		assets = (TALTADORUnityAssets) readList.Deserialize(readWord);
+		assets = (TALTADORUnityAssets) serializer.Deserialize(reader);
 		// Marks the parsed data as loaded; forceInfoUpdate clears this flag so the atlas can be
 		// read again.
 		readingDone = true;
 	}
 
-	private int tempIndex = -1;
+	private int shownIndex = -1;
 	// Update is called once per frame
 	void Update ()
 	{
@@ -80,11 +79,11 @@ public class TALTADORAtlasToTexture : MonoBehaviour
 		{
 			forceInfoUpdate ();
 			readAtlasFile ();
-			tempIndex = -1;
+			shownIndex = -1;
 		}
-		if (readingDone && tempIndex != CurrentIndex)
+		if (readingDone && shownIndex != CurrentIndex)
 		{
-			tempIndex = CurrentIndex;
+			shownIndex = CurrentIndex;
 			updateCurrentAsset ();
 		}
 	}

@@ -10,7 +10,7 @@ public class TALTADORCameraAdjustmentTrigger : MonoBehaviour {
 	private Quaternion newQuat = new Quaternion ();
 	private bool startChanging;
 	public bool PlayOnce;
-	private bool firstTime;
+	private bool fired;
 	
 	public float LerpSpeed = 0.05f;
 	
@@ -23,17 +23,16 @@ public class TALTADORCameraAdjustmentTrigger : MonoBehaviour {
 	{
 		if (other.gameObject.tag == "Player" || other.gameObject.tag == "BubbleShip" || other.gameObject.tag == "Spaceship" )
 		{
-			// With PlayOnce, only the first entry counts. firstTime actually records that the
-			// trigger has already fired.
+			// With PlayOnce, only the first entry counts.
 			if (this.PlayOnce == true)
 			{
-				if (firstTime)
+				if (fired)
 				{
 					return;
 				}
 			}
 			
-			firstTime = true;
+			fired = true;
 			Camera.main.GetComponent<TALTADORCameraController>().Distance = CameraDistance;
 			Camera.main.GetComponent<TALTADORCameraController>().HorizontalAlignment = HorizontalAlignment;
 			Camera.main.GetComponent<TALTADORCameraController>().VerticalAlignment = VerticalAlignment;

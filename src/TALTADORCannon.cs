@@ -44,9 +44,9 @@ public class TALTADORCannon : MonoBehaviour {
             // AimAccurcy shifts the aim point, and CorrectionAngles are added to the resulting
             // Euler angles.
             transform.LookAt(PlayerObject.transform.position + AimAccurcy);
-            Quaternion testQuaternion = new Quaternion();
-            testQuaternion.eulerAngles = transform.rotation.eulerAngles + CorrectionAngles;
-            transform.rotation = testQuaternion;
+            Quaternion aimRotation = new Quaternion();
+            aimRotation.eulerAngles = transform.rotation.eulerAngles + CorrectionAngles;
+            transform.rotation = aimRotation;
             shoot();
         }
     }
