@@ -51,12 +51,12 @@ public class TALTADORBouncer : MonoBehaviour {
 		float gravity = Physics.gravity.y;
 		float jumpAngle = this.Angle * Mathf.Deg2Rad;
 		
-		float divident = Mathf.Cos(jumpAngle) * Mathf.Cos(jumpAngle);
+		float cosSquared = Mathf.Cos(jumpAngle) * Mathf.Cos(jumpAngle);
 		
 		// Launch speed for an arc at Angle that crosses dx horizontally and dy vertically. The Abs
 		// hides a negative result, which happens when the target sits above the line of the launch
 		// angle.
-		float throwVelocity = (Mathf.Sqrt(Mathf.Abs(0.5f * gravity * targetDistance*targetDistance/(divident*targetDistance*Mathf.Tan(jumpAngle) - yDistance*divident) )));
+		float throwVelocity = (Mathf.Sqrt(Mathf.Abs(0.5f * gravity * targetDistance*targetDistance/(cosSquared*targetDistance*Mathf.Tan(jumpAngle) - yDistance*cosSquared) )));
 		
 		// Multiplied by mass because an Impulse force adds mass times velocity, so the launch
 		// speed is the same whatever the body weighs.

@@ -19,7 +19,7 @@ public class TALTADORHammerMachine : MonoBehaviour
 
     private bool pushing;
 
-    System.Collections.IEnumerator ApplyForce()
+    IEnumerator ApplyForce()
     {
         rigidbody.AddForce(Force, ForceMode.Force);
 
@@ -37,7 +37,7 @@ public class TALTADORHammerMachine : MonoBehaviour
     }
 
 
-    System.Collections.IEnumerator waitToApplyForce()
+    IEnumerator waitToApplyForce()
     {
         yield return new WaitForSeconds(waitTime);
 
@@ -51,7 +51,7 @@ public class TALTADORHammerMachine : MonoBehaviour
         StartCoroutine("startDelay");
 	}
 
-    System.Collections.IEnumerator startDelay()
+    IEnumerator startDelay()
     {
         yield return new WaitForSeconds(StartDelay);
 
